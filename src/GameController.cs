@@ -112,7 +112,7 @@ public class GameController : MonoBehaviour {
                 }
                 else {
                     Play();
-                    if (AdManager.instance.isInterstitialLoaded()) {
+                    if (!AdManager.instance.isInterstitialLoaded()) {
                         AdManager.instance.RequestBanner();
                         AdManager.instance.RequestInterstitial();
                     }

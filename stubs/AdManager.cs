@@ -25,8 +25,8 @@ public class AdManager : MonoBehaviour {
 
     public void ShowInterstitial() {
         Debug.Log("Ads: interstitial shown");
-        // What the network's closed event does: ask for the next one and let the game start.
-        RequestInterstitial();
+        // A shown interstitial is used up; what the network's closed event does: let the game start.
+        interstitialLoaded = false;
         GameController.instance.PlayAfterAd();
     }
 

@@ -226,6 +226,13 @@ public class GameTests {
         Assert.False(game.playMode);
         Host.Frames(0.2f);
         Assert.True(game.playMode);
+        // The shown ad is used up: the next game asks for another, and the one after shows it.
+        Host.Frames(1f);
+        Host.Run("esc");
+        Host.Run("play");
+        Host.Run("esc");
+        Host.Run("play");
+        Assert.Equal(3, log.ToString().Split("Ads: interstitial shown").Length);
     }
 
     [Fact]
