@@ -25,7 +25,7 @@ public class AdManager : MonoBehaviour {
 
     public void ShowInterstitial() {
         Debug.Log("Ads: interstitial shown");
-        // A shown interstitial is used up; what the network's closed event does: let the game start.
+        // A shown interstitial is used up. What the network's closed event does: let the game start.
         interstitialLoaded = false;
         GameController.instance.PlayAfterAd();
     }

@@ -227,6 +227,7 @@ public class GameTests {
         Host.Frames(0.2f);
         Assert.True(game.playMode);
         // The shown ad is used up: the next game asks for another, and the one after shows it.
+        // The camera first ends its move, as a game over while it moves leaves it in the game view.
         Host.Frames(1f);
         Host.Run("esc");
         Host.Run("play");
