@@ -433,10 +433,10 @@ public class GameController : MonoBehaviour {
                 probeList.Add(new Vector2(slot.tile.x - 1, slot.tile.y + 1));
                 probeList.Add(new Vector2(slot.tile.x + 1, slot.tile.y - 1));
 
-                List<int> colors = new List<int>();
+                List<int> colorIDs = new List<int>();
                 for (int i = 0; i < slot.rings.Length; i++) {
                     if (slot.rings[i].isActive) {
-                        colors.Add(slot.rings[i].currentColorID);
+                        colorIDs.Add(slot.rings[i].currentColorID);
 
                         List<RingData> matchList1 = new List<RingData>();
                         List<RingData> matchList2 = new List<RingData>();
@@ -539,8 +539,8 @@ public class GameController : MonoBehaviour {
                         // The full-slot clear only applies when no line matched anywhere earlier
                         // in this pass and the slot has exactly three active rings. Its 15 points
                         // replace totalPoint.
-                        if (matchCount == 0 && colors.Count == 3) {
-                            if (colors[0] == colors[1] && colors[1] == colors[2]) {
+                        if (matchCount == 0 && colorIDs.Count == 3) {
+                            if (colorIDs[0] == colorIDs[1] && colorIDs[1] == colorIDs[2]) {
                                 foreach (var ring in slot.rings) {
                                     ringList.Add(ring);
                                     matchCount = 1;
