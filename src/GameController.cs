@@ -444,24 +444,24 @@ public class GameController : MonoBehaviour {
                         List<RingData> matchList4 = new List<RingData>();
                         bool[] matchs = new bool[probeList.Count];
                         for (int j = 0; j < probeList.Count; j++) {
-                            SlotController needSlot = GetSlotFromTile(probeList[j]);
-                            if (needSlot != null) {
-                                for (int k = 0; k < needSlot.rings.Length; k++) {
+                            SlotController neighbourSlot = GetSlotFromTile(probeList[j]);
+                            if (neighbourSlot != null) {
+                                for (int k = 0; k < neighbourSlot.rings.Length; k++) {
                                     // Rings found in earlier lines stay active until BlastRing
                                     // runs after the loop, so one ring can count in several lines.
-                                    if (needSlot.rings[k].isActive && needSlot.rings[k].currentColorID == slot.rings[i].currentColorID) {
+                                    if (neighbourSlot.rings[k].isActive && neighbourSlot.rings[k].currentColorID == slot.rings[i].currentColorID) {
                                         matchs[j] = true;
                                         if (j < 2) {
-                                            matchList1.Add(needSlot.rings[k]);
+                                            matchList1.Add(neighbourSlot.rings[k]);
                                         }
                                         else if (j > 1 && j < 4) {
-                                            matchList2.Add(needSlot.rings[k]);
+                                            matchList2.Add(neighbourSlot.rings[k]);
                                         }
                                         else if (j > 3 && j < 6) {
-                                            matchList3.Add(needSlot.rings[k]);
+                                            matchList3.Add(neighbourSlot.rings[k]);
                                         }
                                         else if (j > 5 && j < 8) {
-                                            matchList4.Add(needSlot.rings[k]);
+                                            matchList4.Add(neighbourSlot.rings[k]);
                                         }
                                     }
                                 }
